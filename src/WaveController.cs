@@ -129,11 +129,11 @@ public class WaveController : MonoBehaviour
     }
     void Update()
     {
-        // An empty enemy list starts a new PopulateWave every frame until something is added.
+        // An empty enemy list starts the next wave every frame until something is added; from
+        // wave 25 that ends the game instead.
         if(thisWavesEnemyList.Count == 0)
         {
-            StopCoroutine(PopulateWave());
-            StartCoroutine(PopulateWave());
+            StartWave();
         }
 
         if(Application.isEditor)

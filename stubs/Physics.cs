@@ -123,11 +123,15 @@ namespace UnityEngine
                 if (g.activeInHierarchy) g.GetComponent<Rigidbody2D>()?.Step(step);
 
             List<Collider2D> all = Colliders();
+            Vector2[] center = all.Select(c => c.Center).ToArray();
+            float[] radius = all.Select(c => c.Radius).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
-                    if (all[i].gameObject != all[j].gameObject && all[i].Distance(all[j]).distance < 0)
-                        now.Add((all[i], all[j]));
+                {
+                    float dx = center[i].x - center[j].x, dy = center[i].y - center[j].y, r = radius[i] + radius[j];
+                    if (dx * dx + dy * dy < r * r && all[i].gameObject != all[j].gameObject) now.Add((all[i], all[j]));
+                }
 
             foreach (var (a, b) in contacts.Where(p => !now.Contains(p)).ToList())
             {
