@@ -153,7 +153,7 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Color c && c == this;
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => this == white ? "white" : this == yellow ? "yellow" : this == gray ? "gray"
-            : $"rgb({r:F2}, {g:F2}, {b:F2})";
+            : this == red ? "red" : $"rgb({r:F2}, {g:F2}, {b:F2})";
     }
 
     public static class Random

@@ -15,6 +15,7 @@ namespace UnityEngine
         public void AddForce(Vector2 f) => force += f;
         public void AddForceAtPosition(Vector2 f, Vector2 position) => AddForce(f);
 
+        /// <summary>Gives the pending force over the step and moves; a zero step only drops the force.</summary>
         internal void Step(float step)
         {
             velocity += force / mass * step;
