@@ -107,10 +107,8 @@ public class PlayerController : MonoBehaviour
                 startSize -= new Vector3(amount * sizeGain, amount * sizeGain, 0);
                 camNewSize -= amount * camGain;
             }
-            // The amount is subtracted again in this check, so a hit that leaves health at or
-            // below its own size zeroes health; at 10 health a 6 hit leaves 4, then 4 - 6 is at
-            // most 0 and health becomes 0.
-            if (health - amount <= 0)
+            // Health does not go below zero; at 10 health a 6 hit leaves 4.
+            if (health <= 0)
                 health = 0;
         }
     }
@@ -136,9 +134,8 @@ public class PlayerController : MonoBehaviour
                 startSize += new Vector3(amt * sizeGain, amt * sizeGain, 0);
                 camNewSize += amt * camGain;
             }
-            // Any gain that would reach the cap snaps health to maxHealth, including the overshoot
-            // from the addition above.
-            if (health + amt >= maxHealth)
+            // A gain that reaches the cap snaps health to maxHealth.
+            if (health >= maxHealth)
                 health = maxHealth;
         }
 

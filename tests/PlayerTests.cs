@@ -95,6 +95,23 @@ public class PlayerTests : GameRun
         Assert.Equal(96, player.health);
         player.TakeDamage(5);
         Assert.Equal(96, player.health);
+        player.health = 10;
+        player.TakeDamage(11);
+        Assert.Equal(4, player.health);
+        NoErrors();
+    }
+
+    [Fact]
+    public void APickupNearTheCapAddsOnlyItsAmount()
+    {
+        Start();
+        var player = Find<PlayerController>();
+        player.health = 990;
+        player.AddMatter(5);
+        Do("frames 1");
+        Assert.Contains("text \"Matter - 995\"", Show());
+        player.AddMatter(20);
+        Assert.Equal(1000, player.health);
         NoErrors();
     }
 
