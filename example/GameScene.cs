@@ -125,25 +125,26 @@ public static class GameScene
         return f;
     }
 
-    static T Posse<T>(string name, Drops drops, StarPosseController[] behind, bool active) where T : StarPosseController
+    /// <summary>A posse member; the posse scripts declare the same inspector fields each, so
+    /// they are set by name. Shots come from ShotSpawn, and Buff shows while buffed.</summary>
+    static T Posse<T>(string name, Drops drops, GameObject shot, StarPosseController[] behind) where T : StarPosseController
     {
         var p = Enemy<T>(name, drops, 30, 5, 10, 0.8f);
         p.followSpd = 3;
         p.spawnablePosseMembers = behind;
-        return p;
-    }
-
-    static void Fill(StarPosseController p, bool active)
-    {
-        // The posse scripts declare the same inspector fields each; they are set by name here.
         var values = new Dictionary<string, object>
         {
             ["maxHealthLow"] = 15f, ["maxHealthHigh"] = 25f, ["atk"] = 5f, ["spd"] = 2.5f, ["lerpSpd"] = 5f,
-            ["orbitSpd"] = 20f, ["attackRange"] = 6f, ["deathAnim"] = Clip(0.5f), ["buffTime"] = 3f,
+            ["orbitSpd"] = 20f, ["attackRange"] = 6f, ["deathAnim"] = Clip(0.5f), ["buffTime"] = 3f, ["projectile"] = shot,
         };
+        if (typeof(T).GetField("projSpawn") != null)
+        {
+            values["projSpawn"] = Child(p.gameObject, "ShotSpawn", 0, 0.6f);
+            values["buffObj"] = Off(Child(p.gameObject, "Buff", 0, 0));
+        }
         foreach (var pair in values)
-            p.GetType().GetField(pair.Key)?.SetValue(p, pair.Value);
-        Prefab(p.gameObject, active);
+            typeof(T).GetField(pair.Key)?.SetValue(p, pair.Value);
+        return p;
     }
 
     static GameObject Child(GameObject parent, string name, float x, float y) => Make(name, parent, x, y, 1);
@@ -257,31 +258,21 @@ public static class GameScene
         spaceport.spawnAnim = Clip(0.5f);
         Prefab(spaceport.gameObject, false);
 
-        // A head brings a Sir behind it, and the Sir a Sancho.
-        var sancho = Posse<StarSanchoController>("StarSancho", drops, new StarPosseController[0], true);
-        Fill(sancho, true);
-        var sir = Posse<StarSirController>("StarSir", drops, null, true);
+        // A head brings a Sir behind it, and the Sir a Sancho. The members are instantiated by
+        // the posse and saved active; the heads come from the wave pool.
+        var sancho = Prefab(Posse<StarSanchoController>("StarSancho", drops, null, new StarPosseController[0]).gameObject)
+            .GetComponent<StarSanchoController>();
+        var sir = Posse<StarSirController>("StarSir", drops, potObj, null);
         sir.spawnablePosseMembers = new StarPosseController[] { sancho, sir };
-        sir.projectile = potObj;
-        sir.projSpawn = Child(sir.gameObject, "PotSpawn", 0, 0.6f);
-        sir.buffObj = Off(Child(sir.gameObject, "Buff", 0, 0));
-        Fill(sir, true);
-        var heads = new List<EnemyController>();
-        foreach (string name in new[] { "StarSunshine", "StarSheriff", "StarSenor" })
+        Prefab(sir.gameObject);
+        var members = new StarPosseController[] { sir, sancho };
+        var heads = new List<EnemyController>
         {
-            StarPosseController head = name == "StarSunshine" ? Posse<StarSunshineController>(name, drops, null, false)
-                : name == "StarSheriff" ? Posse<StarSheriffController>(name, drops, null, false)
-                : (StarPosseController)Posse<StarSenorController>(name, drops, null, false);
-            head.spawnablePosseMembers = new StarPosseController[] { sir, sancho };
-            if (!(head is StarSunshineController))
-            {
-                head.GetType().GetField("projectile").SetValue(head, enemyShot);
-                head.GetType().GetField("projSpawn").SetValue(head, Child(head.gameObject, "ShotSpawn", 0, 0.6f));
-                head.GetType().GetField("buffObj").SetValue(head, Off(Child(head.gameObject, "Buff", 0, 0)));
-            }
-            Fill(head, false);
-            heads.Add(head);
-        }
+            Posse<StarSunshineController>("StarSunshine", drops, null, members),
+            Posse<StarSheriffController>("StarSheriff", drops, enemyShot, members),
+            Posse<StarSenorController>("StarSenor", drops, enemyShot, members),
+        };
+        foreach (EnemyController head in heads) Prefab(head.gameObject, false);
 
         // Player, cannon and shield
         GameObject playerObj = Make("Player", null, 0, 0, 2, typeof(SpriteRenderer), typeof(AudioSource), typeof(Animator));

@@ -4,9 +4,6 @@ using Xunit;
 
 public class CombatTests : GameRun
 {
-    static T[] Active<T>() where T : Component =>
-        Host.SceneObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
-
     static AsteroidController Nearest() => Active<AsteroidController>().OrderBy(a => a.transform.position.magnitude).First();
 
     static int Count(string shown, string name) => shown.Split('\n').Count(l => l.TrimStart().StartsWith(name));

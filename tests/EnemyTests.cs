@@ -4,9 +4,6 @@ using Xunit;
 
 public class EnemyTests : GameRun
 {
-    static T[] Active<T>() where T : Component =>
-        Host.SceneObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
-
     /// <summary>Spawns one of the wave's enemies through the wave pool, at a place of the test's choosing.</summary>
     static T Spawn<T>(Vector3 at) where T : EnemyController
     {

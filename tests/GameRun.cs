@@ -29,6 +29,10 @@ public abstract class GameRun
 
     protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
+    /// <summary>The components of that type on active scene objects.</summary>
+    protected static T[] Active<T>() where T : Component =>
+        Host.SceneObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
+
     protected static GameObject Named(string name) => Host.SceneObjects.First(g => g.name == name);
 
     /// <summary>Opens the console with C, O, L and E held, and enters the code.</summary>

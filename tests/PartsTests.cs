@@ -10,11 +10,11 @@ public class PartsTests : GameRun
         Start();
         Cheat("easymode");
         Do("frames 30");
-        var asteroids = Host.SceneObjects.Select(g => g.GetComponent<AsteroidController>()).Where(a => a != null).ToList();
+        var asteroids = Active<AsteroidController>();
         float dropped = asteroids.Sum(a => a.matterDrop);
         Cheat("kill");
         Do("frames 40");
-        var pieces = Host.SceneObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<MatterController>()).Where(m => m != null).ToList();
+        var pieces = Active<MatterController>();
         Assert.Contains(pieces, m => m.matterAmt == 1);
         Assert.Contains(pieces, m => m.matterAmt == 5);
         float amount = pieces.Sum(m => m.matterAmt);

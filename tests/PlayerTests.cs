@@ -4,9 +4,6 @@ using Xunit;
 
 public class PlayerTests : GameRun
 {
-    static T[] Active<T>() where T : Component =>
-        Host.SceneObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
-
     void Matter(int times)
     {
         for (int i = 0; i < times; i++) Do("type CheatInput matter");
