@@ -205,6 +205,7 @@ public class CombatTests : GameRun
         Assert.Equal(100, Mathf.Round(slot.magnitude));
         Do("click Slot2");
         Assert.Equal(2, Find<WeaponController>().weaponWheelSelected);
+        Assert.Equal(WeaponController.weaponTypes.trip, Find<WeaponController>().curType);
         Do("up Q", "frames 1");
         Assert.Equal(WeaponController.weaponTypes.trip, Find<WeaponController>().curType);
         Assert.DoesNotContain("WeaponWheel", Show());
