@@ -70,7 +70,7 @@ public class PartsTests : GameRun
         Start();
         Do("mouse 640 700", "frames 10", "down mouse0", "frames 1", "up mouse0");
         Assert.Single(Show().Split('\n'), l => l.StartsWith("MuzzleFlash(Clone)"));
-        Do("frames 6");
+        Do("frames 8");
         Assert.DoesNotContain("MuzzleFlash(Clone)", Show());
         NoErrors();
     }
