@@ -59,6 +59,10 @@ public class AsteroidController : EnemyController
         health = maxHealth;
         GetComponent<Collider2D>().enabled = true;
         anim.Play(enemyName);
+        // A reused instance starts clean: no Deactivate left from its last death, and a new drop.
+        CancelInvoke();
+        toDrop = 0f;
+        canDrop = true;
     }
 
     public override void Attack()
@@ -104,7 +108,7 @@ public class AsteroidController : EnemyController
         // Anything that strays more than 100 units away is culled through the normal death path.
         if (distance > 100) Die();
         // Die runs every frame while health stays at or below zero, so Deactivate is invoked
-        // repeatedly until the object is disabled.
+        // repeatedly; OnEnable cancels the calls left over.
         if (health <= 0f) Die();
     }
 
@@ -146,7 +150,6 @@ public class AsteroidController : EnemyController
                 MatterController e = cont.GetMatterObj(matterAmt);
                 e.transform.position = pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f);
                 e.gameObject.SetActive(true);
-                // toDrop is never reset, so a reused instance drops nothing on later deaths.
                 toDrop += matterAmt;
             }
         }
@@ -167,7 +170,7 @@ public class AsteroidController : EnemyController
     void OnCollisionEnter2D(Collision2D collision) {
         if (collision.gameObject.CompareTag("Player")) {
             collision.gameObject.GetComponent<PlayerController>().TakeDamage(atk);
-            // Ramming the player kills this enemy and forfeits its matter drop.
+            // Ramming the player kills this enemy and forfeits this death's matter drop.
             health -= 999;
             canDrop = false;
         } else if (collision.gameObject.CompareTag("Shield")) {

@@ -54,6 +54,9 @@ public class FighterController : EnemyController
         health = maxHealth;
         GetComponent<Collider2D>().enabled = true;
         anim.Play(enemyName);
+        // A reused instance starts clean: no Deactivate left from its last death, and a new drop.
+        CancelInvoke();
+        toDrop = 0f;
     }
 
     public override void Attack()

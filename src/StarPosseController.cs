@@ -19,6 +19,8 @@ public class StarPosseController : EnemyController
     protected void OnEnable() {
         if(waveCont == null) waveCont = FindObjectOfType<WaveController>();
         waveCont.thisWavesEnemyList.Add(this);
+        // A reused member keeps no Deactivate left from its last death.
+        CancelInvoke();
         // The delay lets the spawner set numberInLine and parentPosse on a fresh clone before it
         // decides what to spawn.
         Invoke("SpawnPosseBehind", 0.1f);

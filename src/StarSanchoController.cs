@@ -56,6 +56,7 @@ public class StarSanchoController : StarPosseController
 	void OnEnable ()
 	{
 		base.OnEnable ();
+		toDrop = 0f;
 		// Health is refilled from maxHealth on every enable, so a reused object comes back at full
 		// health.
 		health = maxHealth;
@@ -121,7 +122,7 @@ public class StarSanchoController : StarPosseController
 		bod.velocity = Vector2.zero;
 		// Deactivate waits for the death clip to finish. Die may run on several frames, because
 		// the health and range checks in Update keep calling it, so Invoke can be queued more than
-		// once.
+		// once; OnEnable cancels the calls left over.
 		Invoke ("Deactivate", deathAnim.length);
 		// Detaching the child makes it the new head, so it starts chasing the player on its own.
 		if (childPosse != null) 
@@ -132,9 +133,8 @@ public class StarSanchoController : StarPosseController
 	{
 		if (canDrop) {
 			Vector3 pos = transform.position;
-			// toDrop is never reset and the loop only runs while it is below matterDrop, so matter
-			// drops at most once per object lifetime. Each pass adds at least one piece, so a
-			// matterAmt of zero or less would never end the loop.
+			// toDrop is reset on each enable, so matter drops once per death. Each pass adds at
+			// least one piece, so a matterAmt of zero or less would never end the loop.
 			while (toDrop < matterDrop) {
 				// Size goes by the amount already dropped: the first pieces are always small, and
 				// bigger ones come only after toDrop passes their matterAmt.

@@ -75,6 +75,7 @@ public class StarSenorController : StarPosseController
 	void OnEnable ()
 	{
 		base.OnEnable ();
+		toDrop = 0f;
 		health = maxHealth;
 		anim.Play (enemyName);
 
@@ -142,7 +143,8 @@ public class StarSenorController : StarPosseController
 		anim.Play (enemyName + "Death");
 		GetComponent <Collider2D> ().enabled = false;
 		bod.velocity = Vector2.zero;
-		// Update may call Die on several frames, so more than one Deactivate can be queued.
+		// Update may call Die on several frames, so more than one Deactivate can be queued;
+		// OnEnable cancels the calls left over.
 		Invoke ("Deactivate", deathAnim.length);
 		if (childPosse != null) 
 		childPosse.parentPosse = null;
@@ -152,8 +154,8 @@ public class StarSenorController : StarPosseController
 	{
 		if (canDrop) {
 			Vector3 pos = transform.position;
-			// toDrop persists across reuse, so matter drops at most once per object; a
-			// non-positive matterAmt would keep the loop running forever.
+			// toDrop is reset on each enable, so matter drops once per death; a non-positive
+			// matterAmt would keep the loop running forever.
 			while (toDrop < matterDrop) {
 				// The first pieces are always small; larger sizes appear only once toDrop goes
 				// past their matterAmt.

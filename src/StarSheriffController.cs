@@ -70,6 +70,7 @@ public class StarSheriffController : StarPosseController
 	void OnEnable ()
 	{
 		base.OnEnable ();
+		toDrop = 0f;
 		health = maxHealth;
 		anim.Play (enemyName);
 
@@ -125,7 +126,7 @@ public class StarSheriffController : StarPosseController
 		GetComponent <Collider2D> ().enabled = false;
 		bod.velocity = Vector2.zero;
 		// Die can run on several frames because Update keeps checking, so Deactivate may be queued
-		// more than once.
+		// more than once; OnEnable cancels the calls left over.
 		Invoke ("Deactivate", deathAnim.length);
 		if (childPosse != null) 
 		childPosse.parentPosse = null;
@@ -135,7 +136,7 @@ public class StarSheriffController : StarPosseController
 	{
 		if (canDrop) {
 			Vector3 pos = transform.position;
-			// toDrop is never reset, so matter drops once per object lifetime; a matterAmt of zero
+			// toDrop is reset on each enable, so matter drops once per death; a matterAmt of zero
 			// or less would keep the loop from ending.
 			while (toDrop < matterDrop) {
 				// Pieces start small and only grow after toDrop passes each size's matterAmt.

@@ -63,6 +63,7 @@ public class StarSirController : StarPosseController
 	void OnEnable ()
 	{
 		base.OnEnable ();
+		toDrop = 0f;
 		health = maxHealth;
 		anim.Play (enemyName);
 
@@ -116,7 +117,8 @@ public class StarSirController : StarPosseController
 		anim.Play (enemyName + "Death");
 		GetComponent <Collider2D> ().enabled = false;
 		bod.velocity = Vector2.zero;
-		// Die can repeat across frames, so Deactivate can be queued more than once.
+		// Die can repeat across frames, so Deactivate can be queued more than once; OnEnable
+		// cancels the calls left over.
 		Invoke ("Deactivate", deathAnim.length);
 		if (childPosse != null) 
 		childPosse.parentPosse = null;
@@ -126,8 +128,8 @@ public class StarSirController : StarPosseController
 	{
 		if (canDrop) {
 			Vector3 pos = transform.position;
-			// toDrop persists across reuse, so matter drops only once; matterAmt must be positive
-			// or the loop never ends.
+			// toDrop is reset on each enable, so matter drops once per death; matterAmt must be
+			// positive or the loop never ends.
 			while (toDrop < matterDrop) {
 				// Small pieces come first; bigger ones only after toDrop passes their matterAmt.
 				if (toDrop > bigMatter.matterAmt) {

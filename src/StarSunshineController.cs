@@ -47,6 +47,7 @@ public class StarSunshineController : StarPosseController
     private void OnEnable()
     {
         base.OnEnable();
+        toDrop = 0;
         // Health is restored on every enable because pooled instances are reused after dying.
         health = maxHealth;
         anim.Play(enemyName);
@@ -143,7 +144,7 @@ public class StarSunshineController : StarPosseController
             transform.RotateAround(player.transform.position, Vector3.forward, orbitSpd * Time.deltaTime);
         }
         // Die runs every frame while health stays at or below zero, so Invoke can be queued more
-        // than once before deactivation.
+        // than once before deactivation; OnEnable cancels the calls left over.
         if (health <= 0)
             Die();
         // The cooldown is also reduced in Patrol, so in the patrol state it drains twice per

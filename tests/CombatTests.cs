@@ -29,10 +29,9 @@ public class CombatTests : GameRun
         {
             Do("type CheatInput kill", "frames 60");
         }
-        // Wave 25 is reached once 24 waves are shown; a wave that empties while it is still being
-        // spawned can start a second one alongside, so the count may have gone one further.
+        // Wave 25 is reached once 24 waves are shown.
         string end = Show();
-        Assert.Matches("text \"Wave 2[45]\"", end);
+        Assert.Contains("text \"Wave 24\"", end);
         Assert.Contains("EndScreen", end);
         NoErrors();
     }

@@ -19,9 +19,22 @@ public class PartsTests : GameRun
         Assert.Contains(pieces, m => m.matterAmt == 5);
         float amount = pieces.Sum(m => m.matterAmt);
         Assert.True(amount >= dropped);
+        // The pool brings a dead asteroid back while its last death's calls are still due: it stays.
+        var waves = Find<WaveController>();
+        waves.toSpawn = waves.aseteroidEnemies[0];
+        EnemyController reused = waves.GetEnemyObj();
+        Assert.Contains(reused, asteroids);
+        reused.transform.position = new Vector3(20, 0, 0);
+        reused.gameObject.SetActive(true);
+        Do("frames 30");
+        Assert.True(reused.gameObject.activeSelf);
         Do("frames 200");
         Assert.DoesNotContain(pieces, m => m.gameObject.activeSelf);
         Assert.Contains($"text \"Matter - {100 + amount}\"", Show());
+        // Killed again, it drops its matter again.
+        reused.TakeDamage(999);
+        Do("frames 40");
+        Assert.True(Active<MatterController>().Sum(m => m.matterAmt) >= reused.matterDrop);
         NoErrors();
     }
 
