@@ -258,14 +258,15 @@ public static class GameScene
         spaceport.spawnAnim = Clip(0.5f);
         Prefab(spaceport.gameObject, false);
 
-        // A head brings a Sir behind it, and the Sir a Sancho. The members are instantiated by
-        // the posse and saved active; the heads come from the wave pool.
-        var sancho = Prefab(Posse<StarSanchoController>("StarSancho", drops, null, new StarPosseController[0]).gameObject)
-            .GetComponent<StarSanchoController>();
+        // A head brings a Sir or a Sancho behind it, and that one the other. The members are
+        // instantiated by the posse and saved active; the heads come from the wave pool.
+        var sancho = Posse<StarSanchoController>("StarSancho", drops, null, null);
         var sir = Posse<StarSirController>("StarSir", drops, potObj, null);
-        sir.spawnablePosseMembers = new StarPosseController[] { sancho, sir };
-        Prefab(sir.gameObject);
         var members = new StarPosseController[] { sir, sancho };
+        sir.spawnablePosseMembers = new StarPosseController[] { sancho, sir };
+        sancho.spawnablePosseMembers = members;
+        Prefab(sancho.gameObject);
+        Prefab(sir.gameObject);
         var heads = new List<EnemyController>
         {
             Posse<StarSunshineController>("StarSunshine", drops, null, members),

@@ -26,7 +26,7 @@ public class LaserController : MonoBehaviour
     {
         if (laserCools <= 0)
         {
-            StopCoroutine(FireLaser());
+            StopAllCoroutines();
             StartCoroutine(FireLaser());
         }
     }

@@ -84,9 +84,9 @@ public class RocketController : MonoBehaviour
         // Rotate towards the enemy if available
         if(target != null && target.gameObject.activeInHierarchy)
         {
-            // The vector runs from the target to the rocket. The angle derived from it only turns
+            // The vector runs from the rocket to the target. The angle derived from it only turns
             // the sprite; MoveTowards does the moving.
-            var dir = transform.position - target.position;
+            var dir = target.position - transform.position;
             var angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg - 90f;
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.AngleAxis(angle, Vector3.forward), Time.deltaTime * lerpSpd);
             // Moves straight at the target without overshooting, on top of the velocity left from

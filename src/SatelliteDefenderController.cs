@@ -284,7 +284,7 @@ public class SatelliteDefenderController : MonoBehaviour
     void Laser()
     {
         
-        StopCoroutine(FireLaser());
+        StopAllCoroutines();
         StartCoroutine(FireLaser());
     }
 

@@ -52,9 +52,7 @@ public class StarPosseController : EnemyController
         if(canSpawn) {
             if(numberInLine == 0) {
             int i = UnityEngine.Random.Range(0, 2);
-            // Integer Range(0, 1) always returns 0, so the head always spawns the first member
-            // type.
-            StarPosseController clone = Instantiate(spawnablePosseMembers[UnityEngine.Random.Range(0, 1)], transform.position, Quaternion.identity);
+            StarPosseController clone = Instantiate(spawnablePosseMembers[i], transform.position, Quaternion.identity);
             clone.transform.position = transform.position;
             clone.transform.rotation = transform.rotation;
             clone.numberInLine = numberInLine + 1;

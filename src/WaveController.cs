@@ -153,8 +153,8 @@ public class WaveController : MonoBehaviour
 
         if(canSpawnAllStar && !shootingStar.activeInHierarchy)
         {
-            // The range 0 to 3 excludes 3, so stars only come from the left, top or right.
-            int rand = Random.Range(0, 3);
+            // The range 0 to 4 excludes 4: the left, top, right or bottom edge.
+            int rand = Random.Range(0, 4);
             // Half-width of the view in world units, rounded up by one so spawns stay offscreen at
             // any aspect ratio.
             float horizSize = Mathf.Round(Camera.main.orthographicSize * Screen.width / Screen.height + 1);
@@ -210,8 +210,8 @@ public class WaveController : MonoBehaviour
     }
     public void SpawnEnemy()
     {
-        // As with the star, the bottom edge case 3 is never chosen.
-        int rand = Random.Range(0, 3);
+        // As with the star, any of the four edges.
+        int rand = Random.Range(0, 4);
         toSpawn = currentWaveEnemies[Random.Range(0, currentWaveEnemies.Count)];
         camSize = Camera.main.orthographicSize;
         horz = Mathf.Round(camSize * Screen.width / Screen.height + 1); //makes sure the horizontal size doesn't fall behind the camera when changing aspect ratios

@@ -247,7 +247,7 @@ public class WeaponController : MonoBehaviour
 
         if (!Input.GetMouseButton(0) && curType == weaponTypes.gatling)
         {
-            gatCools -= Time.deltaTime;
+            gatCools = Mathf.Max(0f, gatCools - Time.deltaTime);
             reloadWheel.fillAmount = 0;
         }
 

@@ -106,6 +106,7 @@ namespace UnityEngine
         public void CancelInvoke() => Engine.CancelInvokes(this);
         public void StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(routine);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class Transform : Component

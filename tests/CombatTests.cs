@@ -24,11 +24,22 @@ public class CombatTests : GameRun
         string wave3 = Show();
         Assert.Contains("text \"Wave 3\"", wave3);
         Assert.Contains("StarSancho(Clone)", wave3);
+        // A head brings either member second.
+        Assert.Contains(Active<StarSanchoController>(), p => p.numberInLine == 1);
+        Assert.Contains(Active<StarSirController>(), p => p.numberInLine == 1);
         Assert.DoesNotContain("EndScreen", wave3);
+        bool fromBelow = false;
         for (int i = 0; i < 60 && !Named("EndScreen").activeSelf; i++)
         {
-            Do("type CheatInput kill", "frames 60");
+            Do("type CheatInput kill");
+            for (int step = 0; step < 12; step++)
+            {
+                Do("frames 5");
+                // An asteroid closes in straight, so one from below stays under the view's diagonals.
+                fromBelow |= Active<AsteroidController>().Any(e => e.transform.position.y < -Mathf.Abs(e.transform.position.x) / 2 - 1);
+            }
         }
+        Assert.True(fromBelow, "enemies come from the bottom edge too");
         // Wave 25 is reached once 24 waves are shown.
         string end = Show();
         Assert.Contains("text \"Wave 24\"", end);
@@ -51,10 +62,11 @@ public class CombatTests : GameRun
         Assert.Contains("MuzzleFlash(Clone)", firing);
         Assert.Matches("ReloadWheel .* fill 0\\.[0-9]+ yellow", firing);
         Assert.Contains("Bullet(Clone)", firing);
-        Track(target, 150);
+        Track(target, 90);
+        Assert.Matches("HitText .* text \"[0-9]+\"", Show());
+        Track(target, 60);
         Do("up mouse0");
         Assert.True(!target.gameObject.activeSelf || Named(target.name) != null && !target.GetComponent<Collider2D>().enabled);
-        Assert.Matches("HitText .* text \"[0-9]+\"", Show());
         NoErrors();
     }
 
@@ -119,6 +131,9 @@ public class CombatTests : GameRun
         Assert.Matches("ReloadWheel .* red", Show());
         Do("frames 100");
         Assert.True(Count(Show(), "Bullet(Clone)") > 3);
+        // A long idle leaves no longer a spin-up than gatCoolLength.
+        Do("up mouse0", "frames 600", "down mouse0", "frames 40");
+        Assert.True(Count(Show(), "Bullet(Clone)") > 0);
         NoErrors();
     }
 
@@ -133,12 +148,17 @@ public class CombatTests : GameRun
         Track(target, 20);
         Do("down mouse0", "frames 1", "up mouse0");
         bool exploded = false;
+        float nose = 1;
         for (int i = 0; i < 180 && !exploded; i++)
         {
             Do("frames 1");
             exploded = Show().Contains("Explosion(Clone)");
+            Vector3 toTarget = target.transform.position - Find<RocketController>().transform.position;
+            if (!exploded && toTarget.magnitude > 1)
+                nose = System.Math.Min(nose, Vector3.Dot(Find<RocketController>().transform.up, toTarget.normalized));
         }
         Assert.True(exploded);
+        Assert.True(nose > 0.9f, "the rocket's nose points at its target");
         Do("frames 5");
         Assert.Contains("HitText", Show());
         NoErrors();
@@ -157,6 +177,11 @@ public class CombatTests : GameRun
         Vector3 end = Named("Laser").GetComponent<LineRenderer>().GetPosition(1);
         Assert.True((end - target.transform.position).magnitude <= target.GetComponent<CircleCollider2D>().radius * 1.5f + 0.1f);
         Assert.Matches("HitText .* text \"1\"", Show());
+        // Once the first beam and its hit numbers are gone, a second beam still hits once a frame.
+        Do("frames 120");
+        Track(Nearest(), 30);
+        Do("down mouse0", "frames 1", "up mouse0", "frames 9");
+        Assert.Equal(9, Count(Show(), "HitText"));
         NoErrors();
     }
 

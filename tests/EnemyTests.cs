@@ -29,6 +29,7 @@ public class EnemyTests : GameRun
     public void AsteroidClosesInSlamsAndRamsThePlayer()
     {
         Start();
+        Do("frames 10");
         var player = Find<PlayerController>();
         var asteroid = Active<AsteroidController>().OrderBy(a => a.transform.position.magnitude).First();
         float start = asteroid.transform.position.magnitude;
@@ -76,8 +77,8 @@ public class EnemyTests : GameRun
         StartClear();
         var head = Spawn<StarSheriffController>(new Vector3(14, 0, 0));
         Do("frames 20");
-        Assert.IsType<StarSirController>(head.childPosse);
-        Assert.IsType<StarSanchoController>(head.childPosse.childPosse);
+        // One Sir and one Sancho, in either order.
+        Assert.Equal(new[] { "StarSancho", "StarSir" }, new[] { head.childPosse.enemyName, head.childPosse.childPosse.enemyName }.OrderBy(n => n));
         Assert.Equal(3, Find<WaveController>().thisWavesEnemyList.Count);
         var weapons = Find<WeaponController>();
         bool pair = false, pot = false, buff = false, spun = false;
@@ -139,7 +140,7 @@ public class EnemyTests : GameRun
         Assert.NotNull(star);
         Vector3 first = star.transform.position;
         bool teleported = false, fired = false;
-        for (int i = 0; i < 200; i++)
+        for (int i = 0; i < 200 && !(teleported && fired); i++)
         {
             Do("frames 1");
             teleported |= (star.transform.position - first).magnitude > 1;
@@ -155,6 +156,8 @@ public class EnemyTests : GameRun
             Do("down mouse0", "frames 1", "up mouse0");
             Track(star, 40);
         }
+        // The unlock comes with the death clip's end.
+        Do("frames 30");
         Assert.Contains("text \"Unlocked Star Cannon!\" playing fadeUnlock", Show());
         Assert.True(Find<WeaponController>().unlockedWeapons[7]);
         Assert.False(star.gameObject.activeSelf);
