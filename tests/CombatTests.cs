@@ -153,9 +153,10 @@ public class CombatTests : GameRun
         {
             Do("frames 1");
             exploded = Show().Contains("Explosion(Clone)");
-            Vector3 toTarget = target.transform.position - Find<RocketController>().transform.position;
+            Transform rocket = Find<RocketController>().transform;
+            Vector3 toTarget = target.transform.position - rocket.position;
             if (!exploded && toTarget.magnitude > 1)
-                nose = System.Math.Min(nose, Vector3.Dot(Find<RocketController>().transform.up, toTarget.normalized));
+                nose = System.Math.Min(nose, Vector3.Dot(rocket.up, toTarget.normalized));
         }
         Assert.True(exploded);
         Assert.True(nose > 0.9f, "the rocket's nose points at its target");
