@@ -63,9 +63,8 @@ public class WaveController : MonoBehaviour
         
         if (wave < 25)
         {
-            // StopCoroutine given a fresh iterator stops nothing, so an earlier PopulateWave can
-            // keep running alongside the new one.
-            StopCoroutine(PopulateWave());
+            // Stops a PopulateWave that is still spawning, so two never run alongside.
+            StopAllCoroutines();
             StartCoroutine(PopulateWave());
         }
         else
@@ -120,8 +119,7 @@ public class WaveController : MonoBehaviour
         while (curWaveScore < maxWaveScore)
         {
             SpawnEnemy();
-            // Yielding a float just waits one frame, not nextEnemyTime seconds.
-            yield return nextEnemyTime;
+            yield return new WaitForSeconds(nextEnemyTime);
         }
         wave++;
 

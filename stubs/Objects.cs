@@ -109,6 +109,13 @@ namespace UnityEngine
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
+    /// <summary>Yielded from a coroutine: it goes on once the seconds have passed in scaled time.</summary>
+    public class WaitForSeconds
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
     public class Transform : Component
     {
         Vector3 localPos, localScl = Vector3.one;

@@ -12,15 +12,20 @@ public class CombatTests : GameRun
     public void KilledWavesBringAliensThenThePosseAndWave25EndsTheGame()
     {
         Start();
+        // The wave's enemies come nextEnemyTime (half a second) apart.
+        Do("frames 10");
+        Assert.Single(Active<AsteroidController>());
         Do("frames 30");
+        Assert.Equal(2, Active<AsteroidController>().Length);
+        Do("frames 60");
         Cheat("kill");
-        Do("frames 120");
+        Do("frames 300");
         string wave2 = Show();
         Assert.Contains("text \"Wave 2\"", wave2);
         Assert.True(Count(wave2, "Fighter(Clone)") + Count(wave2, "Spaceport(Clone)") > 0);
         Assert.Equal(0, Count(wave2, "Asteroid(Clone)"));
         Cheat("kill");
-        Do("frames 120");
+        Do("frames 200");
         string wave3 = Show();
         Assert.Contains("text \"Wave 3\"", wave3);
         Assert.Contains("StarSancho(Clone)", wave3);
@@ -29,7 +34,7 @@ public class CombatTests : GameRun
         Assert.Contains(Active<StarSirController>(), p => p.numberInLine == 1);
         Assert.DoesNotContain("EndScreen", wave3);
         bool fromBelow = false;
-        for (int i = 0; i < 60 && !Named("EndScreen").activeSelf; i++)
+        for (int i = 0; i < 400 && !Named("EndScreen").activeSelf; i++)
         {
             Do("type CheatInput kill");
             for (int step = 0; step < 12; step++)

@@ -19,7 +19,7 @@ public class EnemyTests : GameRun
     void StartClear()
     {
         Start();
-        Do("frames 10");
+        Do("frames 100");
         Find<WaveController>().enabled = false;
         foreach (EnemyController e in Active<EnemyController>()) e.gameObject.SetActive(false);
         Find<WaveController>().thisWavesEnemyList.Clear();
@@ -29,7 +29,7 @@ public class EnemyTests : GameRun
     public void AsteroidClosesInSlamsAndRamsThePlayer()
     {
         Start();
-        Do("frames 10");
+        Do("frames 100");
         var player = Find<PlayerController>();
         var asteroid = Active<AsteroidController>().OrderBy(a => a.transform.position.magnitude).First();
         float start = asteroid.transform.position.magnitude;

@@ -9,7 +9,7 @@ public class PartsTests : GameRun
     {
         Start();
         Cheat("easymode");
-        Do("frames 30");
+        Do("frames 100");
         var asteroids = Active<AsteroidController>();
         float dropped = asteroids.Sum(a => a.matterDrop);
         Cheat("kill");

@@ -252,7 +252,7 @@ public class PlayerTests : GameRun
         Find<PlayerController>().TakeDamage(500);
         Do("frames 70");
         Assert.Equal("", Do("click Restart"));
-        Do("frames 5");
+        Do("frames 125");
         string shown = Show();
         Assert.DoesNotContain("GameOver", shown);
         Assert.Contains("text \"Matter - 100\"", shown);
@@ -274,7 +274,7 @@ public class PlayerTests : GameRun
         Assert.Equal(new Vector3(0, 0, -10), Camera.main.transform.position);
 
         Start(editor: true);
-        Do("mouse 900 500", "frames 10", "down mouse1", "frames 1", "up mouse1");
+        Do("mouse 900 500", "frames 100", "down mouse1", "frames 1", "up mouse1");
         Vector3 mouse = Camera.main.ScreenToWorldPoint(new Vector3(900, 500, 0));
         Assert.Contains(Active<MatterController>(), m => m.name == "TestMatter(Clone)" && (m.transform.position - mouse).magnitude < 0.2f);
         Do("down BackQuote", "frames 1", "up BackQuote");

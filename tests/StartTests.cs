@@ -8,7 +8,7 @@ public class StartTests : GameRun
         Start();
         Do("frames 10");
         string before = Show();
-        Do("frames 110");
+        Do("frames 120");
         string after = Show();
         Assert.Contains("text \"Wave 1\"", after);
         Assert.Contains("text \"Matter - 100\"", after);
