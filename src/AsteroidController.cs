@@ -126,17 +126,16 @@ public class AsteroidController : EnemyController
         {
             Vector3 pos = transform.position;
 
-            // Picks the largest piece whose size is below what has already dropped. Example: small
-            // 1, medium 5, big 10, matterDrop 20 gives smalls until the total passes 5, then
-            // mediums until it passes 10, then bigs.
+            // Picks the largest piece whose size is below what is still to drop. Example: small 1,
+            // medium 5, big 10, matterDrop 17 gives a big, a medium and two smalls.
             while (toDrop < matterDrop) 
             {
-                if (toDrop > bigMatter.matterAmt) 
+                if (matterDrop - toDrop > bigMatter.matterAmt) 
                 {
                     matterAmt = bigMatter.matterAmt;
                 }
 
-                else if (toDrop > medMatter.matterAmt) 
+                else if (matterDrop - toDrop > medMatter.matterAmt) 
                 {
                     matterAmt = medMatter.matterAmt;
                 } 

@@ -142,18 +142,18 @@ public class FighterController : EnemyController
         if (canDrop) 
         {
             Vector3 pos = transform.position;
-            // The same toDrop threshold scheme as the asteroid, but each piece is instantiated
-            // rather than pooled.
+            // The same piece sizes as the asteroid, but each piece is instantiated rather than
+            // pooled.
             while (toDrop < matterDrop) 
             {
                 
-                if (toDrop > bigMatter.matterAmt) 
+                if (matterDrop - toDrop > bigMatter.matterAmt) 
                 {
                     Instantiate(bigMatter.gameObject, pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f), Quaternion.identity);
                     toDrop += bigMatter.matterAmt;
                 }
 
-                else if (toDrop > medMatter.matterAmt) 
+                else if (matterDrop - toDrop > medMatter.matterAmt) 
                 {
                     Instantiate(medMatter.gameObject, pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f), Quaternion.identity);
                     toDrop += medMatter.matterAmt;

@@ -164,13 +164,13 @@ public class ShootingStarController : EnemyController
             Vector3 pos = transform.position;
             while (toDrop < matterDrop) 
             {
-                if (toDrop > bigMatter.matterAmt) 
+                if (matterDrop - toDrop > bigMatter.matterAmt) 
                 {
                     Instantiate(bigMatter.gameObject, pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f), Quaternion.identity);
                     toDrop += bigMatter.matterAmt;
                 }
 
-                else if (toDrop > medMatter.matterAmt) 
+                else if (matterDrop - toDrop > medMatter.matterAmt) 
                 {
                     Instantiate(medMatter.gameObject, pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f), Quaternion.identity);
                     toDrop += medMatter.matterAmt;

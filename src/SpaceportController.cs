@@ -124,18 +124,17 @@ public class SpaceportController : EnemyController
         if (canDrop) 
         {
             Vector3 pos = transform.position;
-            // Matter thresholds work as for the fighter: piece size grows with the amount already
-            // dropped.
+            // Piece sizes work as for the fighter: the largest below what is still to drop.
             while (toDrop < matterDrop) 
             {
                 
-                if (toDrop > bigMatter.matterAmt) 
+                if (matterDrop - toDrop > bigMatter.matterAmt) 
                 {
                     Instantiate(bigMatter.gameObject, pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f), Quaternion.identity);
                     toDrop += bigMatter.matterAmt;
                 }
 
-                else if (toDrop > medMatter.matterAmt) 
+                else if (matterDrop - toDrop > medMatter.matterAmt) 
                 {
                     Instantiate(medMatter.gameObject, pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f), Quaternion.identity);
                     toDrop += medMatter.matterAmt;

@@ -136,12 +136,11 @@ public class StarSanchoController : StarPosseController
 			// toDrop is reset on each enable, so matter drops once per death. Each pass adds at
 			// least one piece, so a matterAmt of zero or less would never end the loop.
 			while (toDrop < matterDrop) {
-				// Size goes by the amount already dropped: the first pieces are always small, and
-				// bigger ones come only after toDrop passes their matterAmt.
-				if (toDrop > bigMatter.matterAmt) {
+				// Size goes by the amount still to drop: the largest piece below it.
+				if (matterDrop - toDrop > bigMatter.matterAmt) {
 					Instantiate (bigMatter.gameObject, pos + new Vector3 (Random.Range (-0.5f, 0.5f), Random.Range (-0.5f, 0.5f), 0f), Quaternion.identity);
 					toDrop += bigMatter.matterAmt;
-				} else if (toDrop > medMatter.matterAmt) {
+				} else if (matterDrop - toDrop > medMatter.matterAmt) {
 					Instantiate (medMatter.gameObject, pos + new Vector3 (Random.Range (-0.5f, 0.5f), Random.Range (-0.5f, 0.5f), 0f), Quaternion.identity);
 					toDrop += medMatter.matterAmt;
 				} else {

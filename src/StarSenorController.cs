@@ -157,12 +157,11 @@ public class StarSenorController : StarPosseController
 			// toDrop is reset on each enable, so matter drops once per death; a non-positive
 			// matterAmt would keep the loop running forever.
 			while (toDrop < matterDrop) {
-				// The first pieces are always small; larger sizes appear only once toDrop goes
-				// past their matterAmt.
-				if (toDrop > bigMatter.matterAmt) {
+				// The largest piece below what is still to drop.
+				if (matterDrop - toDrop > bigMatter.matterAmt) {
 					Instantiate (bigMatter.gameObject, pos + new Vector3 (Random.Range (-0.5f, 0.5f), Random.Range (-0.5f, 0.5f), 0f), Quaternion.identity);
 					toDrop += bigMatter.matterAmt;
-				} else if (toDrop > medMatter.matterAmt) {
+				} else if (matterDrop - toDrop > medMatter.matterAmt) {
 					Instantiate (medMatter.gameObject, pos + new Vector3 (Random.Range (-0.5f, 0.5f), Random.Range (-0.5f, 0.5f), 0f), Quaternion.identity);
 					toDrop += medMatter.matterAmt;
 				} else {

@@ -139,11 +139,11 @@ public class StarSheriffController : StarPosseController
 			// toDrop is reset on each enable, so matter drops once per death; a matterAmt of zero
 			// or less would keep the loop from ending.
 			while (toDrop < matterDrop) {
-				// Pieces start small and only grow after toDrop passes each size's matterAmt.
-				if (toDrop > bigMatter.matterAmt) {
+				// The largest piece below what is still to drop.
+				if (matterDrop - toDrop > bigMatter.matterAmt) {
 					Instantiate (bigMatter.gameObject, pos + new Vector3 (Random.Range (-0.5f, 0.5f), Random.Range (-0.5f, 0.5f), 0f), Quaternion.identity);
 					toDrop += bigMatter.matterAmt;
-				} else if (toDrop > medMatter.matterAmt) {
+				} else if (matterDrop - toDrop > medMatter.matterAmt) {
 					Instantiate (medMatter.gameObject, pos + new Vector3 (Random.Range (-0.5f, 0.5f), Random.Range (-0.5f, 0.5f), 0f), Quaternion.identity);
 					toDrop += medMatter.matterAmt;
 				} else {

@@ -131,11 +131,11 @@ public class StarSirController : StarPosseController
 			// toDrop is reset on each enable, so matter drops once per death; matterAmt must be
 			// positive or the loop never ends.
 			while (toDrop < matterDrop) {
-				// Small pieces come first; bigger ones only after toDrop passes their matterAmt.
-				if (toDrop > bigMatter.matterAmt) {
+				// The largest piece below what is still to drop.
+				if (matterDrop - toDrop > bigMatter.matterAmt) {
 					Instantiate (bigMatter.gameObject, pos + new Vector3 (Random.Range (-0.5f, 0.5f), Random.Range (-0.5f, 0.5f), 0f), Quaternion.identity);
 					toDrop += bigMatter.matterAmt;
-				} else if (toDrop > medMatter.matterAmt) {
+				} else if (matterDrop - toDrop > medMatter.matterAmt) {
 					Instantiate (medMatter.gameObject, pos + new Vector3 (Random.Range (-0.5f, 0.5f), Random.Range (-0.5f, 0.5f), 0f), Quaternion.identity);
 					toDrop += medMatter.matterAmt;
 				} else {

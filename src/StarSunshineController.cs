@@ -96,17 +96,16 @@ public class StarSunshineController : StarPosseController
         {
             Vector3 moveTo = transform.position;
                 // Drops pieces until the running total reaches matterDrop, so the total can
-                // overshoot by up to one piece.
+                // overshoot by less than a small piece.
                 while (toDrop < matterDrop)
                 {
-                    // Larger pieces are chosen only once the running total already exceeds their
-                    // amount, so drops start small and grow.
-                    if (toDrop > bigMatter.matterAmt)
+                    // The largest piece below what is still to drop, so drops start big and shrink.
+                    if (matterDrop - toDrop > bigMatter.matterAmt)
                     {
                         Instantiate(bigMatter.gameObject, moveTo + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f), 0), Quaternion.identity);
                         toDrop += bigMatter.matterAmt;
                     }
-                    else if (toDrop > medMatter.matterAmt)
+                    else if (matterDrop - toDrop > medMatter.matterAmt)
                     {
                         Instantiate(medMatter.gameObject, moveTo + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f), 0), Quaternion.identity);
                         toDrop += medMatter.matterAmt;

@@ -16,7 +16,7 @@ public class PartsTests : GameRun
         Do("frames 40");
         var pieces = Active<MatterController>();
         Assert.Contains(pieces, m => m.matterAmt == 1);
-        Assert.Contains(pieces, m => m.matterAmt == 5);
+        Assert.Contains(pieces, m => m.matterAmt == 10);
         float amount = pieces.Sum(m => m.matterAmt);
         Assert.True(amount >= dropped);
         // The pool brings a dead asteroid back while its last death's calls are still due: it stays.
