@@ -95,6 +95,9 @@ public class AsteroidController : EnemyController
     // Update is called once per frame
     void Update()
     {
+        // A dying enemy (Die turned its collider off) only waits for Deactivate.
+        if (!collider1.enabled) return;
+
         // Distance is between collider edges, not centres, so it reaches zero on contact.
         ColliderDistance2D colliderDistance = collider1.Distance(collider2);
         distance = colliderDistance.distance;
@@ -107,8 +110,6 @@ public class AsteroidController : EnemyController
         if (distance > attackRange) curState = states.patrol;
         // Anything that strays more than 100 units away is culled through the normal death path.
         if (distance > 100) Die();
-        // Die runs every frame while health stays at or below zero, so Deactivate is invoked
-        // repeatedly; OnEnable cancels the calls left over.
         if (health <= 0f) Die();
     }
 

@@ -64,8 +64,8 @@ public class ShootingStarController : EnemyController
     public override void Attack()
     {
         // canShoot makes sure one teleport yields at most one shot, whether from the state machine
-        // or the delayed Invoke.
-        if (canShoot) {
+        // or the delayed Invoke; a dead star's Invoke fires none.
+        if (canShoot && health > 0) {
             Vector3 newRotate = player.transform.position - transform.position;
 
             float rot = Mathf.Atan2(newRotate.y, newRotate.x) * Mathf.Rad2Deg;
@@ -150,8 +150,7 @@ public class ShootingStarController : EnemyController
         bod.velocity = Vector2.zero;
         // Deactivate is scheduled twice, after 0.5 seconds and after the death clip length.
         Invoke("Deactivate", 0.5f);
-        // The unlock feedback runs on every call, and Die repeats each frame while health stays at
-        // or below zero.
+        // The unlock feedback shows once, as Die runs once.
         cont.starImage.color = Color.white;
         cont.PlayWeaponUnlock("Unlocked Star Cannon!", true);
         Invoke("Deactivate", deathAnim.length);
@@ -194,6 +193,9 @@ public class ShootingStarController : EnemyController
     // Update is called once per frame
     void Update()
     {
+        // A dying star (Die turned its collider off) only waits for Deactivate.
+        if (!collider1.enabled) return;
+
         ColliderDistance2D colliderDistance = collider1.Distance(collider2);
         distance = colliderDistance.distance;
 

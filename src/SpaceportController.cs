@@ -95,6 +95,9 @@ public class SpaceportController : EnemyController
     // Update is called once per frame
     void Update()
     {
+        // A dying enemy (Die turned its collider off) only waits for Deactivate.
+        if (!collider1.enabled) return;
+
         ColliderDistance2D colliderDistance = collider1.Distance(collider2);
         distance = colliderDistance.distance;
         

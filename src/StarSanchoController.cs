@@ -120,9 +120,7 @@ public class StarSanchoController : StarPosseController
 		anim.Play (enemyName + "Death");
 		GetComponent <Collider2D> ().enabled = false;
 		bod.velocity = Vector2.zero;
-		// Deactivate waits for the death clip to finish. Die may run on several frames, because
-		// the health and range checks in Update keep calling it, so Invoke can be queued more than
-		// once; OnEnable cancels the calls left over.
+		// Deactivate waits for the death clip to finish; Update calls Die once.
 		Invoke ("Deactivate", deathAnim.length);
 		// Detaching the child makes it the new head, so it starts chasing the player on its own.
 		if (childPosse != null) 
@@ -158,6 +156,9 @@ public class StarSanchoController : StarPosseController
 
 	void Update ()
 	{
+		// A dying enemy (Die turned its collider off) only waits for Deactivate.
+		if (!collider1.enabled) return;
+
 		// Gap between the two colliders' edges, not their centres, so attackRange is measured from
 		// surface to surface.
 		ColliderDistance2D colliderDisplacement = collider1.Distance (collider2);

@@ -143,8 +143,6 @@ public class StarSenorController : StarPosseController
 		anim.Play (enemyName + "Death");
 		GetComponent <Collider2D> ().enabled = false;
 		bod.velocity = Vector2.zero;
-		// Update may call Die on several frames, so more than one Deactivate can be queued;
-		// OnEnable cancels the calls left over.
 		Invoke ("Deactivate", deathAnim.length);
 		if (childPosse != null) 
 		childPosse.parentPosse = null;
@@ -177,6 +175,9 @@ public class StarSenorController : StarPosseController
 
 	void Update ()
 	{
+		// A dying enemy (Die turned its collider off) only waits for Deactivate.
+		if (!collider1.enabled) return;
+
 		// Edge-to-edge collider distance, so attackRange ignores the size of either sprite.
 		ColliderDistance2D colliderDisplacement = collider1.Distance (collider2);
 

@@ -125,8 +125,6 @@ public class StarSheriffController : StarPosseController
 		anim.Play (enemyName + "Death");
 		GetComponent <Collider2D> ().enabled = false;
 		bod.velocity = Vector2.zero;
-		// Die can run on several frames because Update keeps checking, so Deactivate may be queued
-		// more than once; OnEnable cancels the calls left over.
 		Invoke ("Deactivate", deathAnim.length);
 		if (childPosse != null) 
 		childPosse.parentPosse = null;
@@ -159,6 +157,9 @@ public class StarSheriffController : StarPosseController
 
 	void Update ()
 	{
+		// A dying enemy (Die turned its collider off) only waits for Deactivate.
+		if (!collider1.enabled) return;
+
 		// Measured between collider edges, not centres.
 		ColliderDistance2D colliderDisplacement = collider1.Distance (collider2);
 

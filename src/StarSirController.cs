@@ -117,8 +117,6 @@ public class StarSirController : StarPosseController
 		anim.Play (enemyName + "Death");
 		GetComponent <Collider2D> ().enabled = false;
 		bod.velocity = Vector2.zero;
-		// Die can repeat across frames, so Deactivate can be queued more than once; OnEnable
-		// cancels the calls left over.
 		Invoke ("Deactivate", deathAnim.length);
 		if (childPosse != null) 
 		childPosse.parentPosse = null;
@@ -151,6 +149,9 @@ public class StarSirController : StarPosseController
 
 	void Update ()
 	{
+		// A dying enemy (Die turned its collider off) only waits for Deactivate.
+		if (!collider1.enabled) return;
+
 		// Surface-to-surface distance between the two colliders.
 		ColliderDistance2D colliderDisplacement = collider1.Distance (collider2);
 

@@ -124,6 +124,9 @@ public class StarSunshineController : StarPosseController
 
     void Update()
     {
+        // A dying enemy (Die turned its collider off) only waits for Deactivate.
+        if (!collider1.enabled) return;
+
         // Distance is measured between the two colliders' edges, not their centres.
         distance = collider1.Distance(collider2).distance;
         switch (curState)
@@ -142,8 +145,6 @@ public class StarSunshineController : StarPosseController
         {
             transform.RotateAround(player.transform.position, Vector3.forward, orbitSpd * Time.deltaTime);
         }
-        // Die runs every frame while health stays at or below zero, so Invoke can be queued more
-        // than once before deactivation; OnEnable cancels the calls left over.
         if (health <= 0)
             Die();
         // The cooldown is also reduced in Patrol, so in the patrol state it drains twice per

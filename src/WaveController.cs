@@ -149,7 +149,8 @@ public class WaveController : MonoBehaviour
         if(starPosseKills > 0 && !weapons.unlockedWeapons[7])
             canSpawnAllStar = starPosseKills % requiredStarPosseKills == 0;
 
-        if(canSpawnAllStar && !shootingStar.activeInHierarchy)
+        // Once the star cannon is unlocked, the star does not come again.
+        if(canSpawnAllStar && !weapons.unlockedWeapons[7] && !shootingStar.activeInHierarchy)
         {
             // The range 0 to 4 excludes 4: the left, top, right or bottom edge.
             int rand = Random.Range(0, 4);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -97,6 +98,55 @@ public class EnemyTests : GameRun
         NoErrors();
     }
 
+    /// <summary>Runs the frames and counts the shots of that type that were not seen before.</summary>
+    int NewShots<T>(HashSet<T> seen, int frames) where T : Component
+    {
+        int shots = 0;
+        for (int i = 0; i < frames; i++)
+        {
+            Do("frames 1");
+            shots += Active<T>().Count(seen.Add);
+        }
+        return shots;
+    }
+
+    /// <summary>Kills the enemy the given frames after its first shot, and counts the shots that
+    /// come while its death clip plays.</summary>
+    int ShotsWhileDying<T>(EnemyController enemy, int wait) where T : Component
+    {
+        var seen = new HashSet<T>();
+        for (int i = 0; i < 900 && seen.Count == 0; i++) NewShots(seen, 1);
+        Assert.NotEmpty(seen);
+        NewShots(seen, wait);
+        enemy.TakeDamage(999);
+        return NewShots(seen, 40);
+    }
+
+    [Fact]
+    public void DyingEnemiesHoldTheirFire()
+    {
+        // Each is killed shortly before its next shot is due, or, the senor, amid its burst.
+        StartClear();
+        Assert.Equal(0, ShotsWhileDying<EnemyBulletController>(Spawn<FighterController>(new Vector3(9, 0, 0)), 80));
+        StartClear();
+        Assert.Equal(0, ShotsWhileDying<EnemyBulletController>(Spawn<StarSenorController>(new Vector3(9, 0, 0)), 0));
+        StartClear();
+        Assert.Equal(0, ShotsWhileDying<EnemyBulletController>(Spawn<StarSheriffController>(new Vector3(9, 0, 0)), 120));
+        StartClear();
+        Spawn<StarSunshineController>(new Vector3(9, 0, 0));
+        Do("frames 20");
+        Assert.Equal(0, ShotsWhileDying<PotController>(Active<StarSirController>().Single(), 225));
+        // The shooting star fires half a second or more after it teleports: not once it is dead.
+        StartClear();
+        var star = Named("ShootingStar").GetComponent<ShootingStarController>();
+        star.transform.position = new Vector3(5, 5, 0);
+        star.gameObject.SetActive(true);
+        for (int i = 0; i < 600 && (star.transform.position - new Vector3(5, 5, 0)).magnitude < 0.5f; i++) Do("frames 1");
+        star.TakeDamage(999);
+        Assert.Equal(0, NewShots(new HashSet<EnemyStarProjectile>(), 60));
+        NoErrors();
+    }
+
     [Fact]
     public void SenorFiresBurstsOfThree()
     {
@@ -131,6 +181,7 @@ public class EnemyTests : GameRun
         StartClear();
         Find<WaveController>().enabled = true;
         Cheat("easymode");
+        Cheat("matter");
         Spawn<StarSunshineController>(new Vector3(14, 0, 0));
         Do("frames 20");
         Assert.DoesNotContain("ShootingStar", Show());
@@ -150,16 +201,20 @@ public class EnemyTests : GameRun
         Do("click OpenShopButton", "click BuyLaser", "click OpenShopButton");
         Assert.False(Find<WeaponController>().unlockedWeapons[7]);
         Choose(3);
-        for (int i = 0; i < 20 && star.gameObject.activeSelf; i++)
+        var body = star.GetComponent<Collider2D>();
+        for (int i = 0; i < 1400 && body.enabled; i++)
         {
-            Track(star, 30);
-            Do("down mouse0", "frames 1", "up mouse0");
-            Track(star, 40);
+            Track(star, 1);
+            if (i % 70 == 30) Do("down mouse0", "frames 1", "up mouse0");
         }
-        // The unlock comes with the death clip's end.
-        Do("frames 30");
+        // It dies with the banner; a purchase while its death clip plays shows its own banner.
         Assert.Contains("text \"Unlocked Star Cannon!\" playing fadeUnlock", Show());
+        Do("click OpenShopButton", "click BuyShield", "frames 2", "click OpenShopButton");
+        Assert.Contains("text \"Unlocked shield!\"", Show());
+        // The unlock comes with the death clip's end, and the star does not come again.
+        for (int i = 0; i < 300 && star.gameObject.activeSelf; i++) Do("frames 1");
         Assert.True(Find<WeaponController>().unlockedWeapons[7]);
+        Do("frames 120");
         Assert.False(star.gameObject.activeSelf);
         NoErrors();
     }

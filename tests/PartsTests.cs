@@ -19,7 +19,7 @@ public class PartsTests : GameRun
         Assert.Contains(pieces, m => m.matterAmt == 10);
         float amount = pieces.Sum(m => m.matterAmt);
         Assert.True(amount >= dropped);
-        // The pool brings a dead asteroid back while its last death's calls are still due: it stays.
+        // The pool brings a dead asteroid back: it stays.
         var waves = Find<WaveController>();
         waves.toSpawn = waves.aseteroidEnemies[0];
         EnemyController reused = waves.GetEnemyObj();
