@@ -58,6 +58,9 @@ public class StarSirController : StarPosseController
 		// Inclusive float roll plus one, kept for the life of the object.
 		maxHealth = (Random.Range (maxHealthLow, maxHealthHigh + 1f));
 		matterDrop = (Random.Range (matterLow, matterHigh));
+		// Set before any attack, so a buff from a neighbour applies from the start.
+		buffSpd = orbitSpd * 1.5f;
+		buffAtk = atk * 2f;
 	}
 		
 	void OnEnable ()
@@ -76,12 +79,11 @@ public class StarSirController : StarPosseController
 		Quaternion q = Quaternion.AngleAxis (angle, Vector3.forward);
 		// The spawn rotation is only a random spin; the pot's path comes from dir below.
 		GameObject bulletClone = Instantiate (projectile, projSpawn.transform.position, Quaternion.Euler (0, 0, Random.Range (0, 360)));
-		bulletClone.GetComponent <PotController> ().atk = atk;
+		bulletClone.GetComponent <PotController> ().atk = curAtk;
 		// Aim rotated by -90 degrees with a spread of up to 6 degrees, applied to Vector2.up,
 		// gives a direction pointing at the player.
 		bulletClone.GetComponent <PotController> ().dir = q * Quaternion.Euler (0, 0, -90) * Quaternion.Euler (0f, 0f, Random.Range (-6f, 6f))  * Vector2.up;
-		// Buff values are first set here, so a buff received before this enemy's first attack uses
-		// zero for speed and attack.
+		// Buff values, as first set in Awake.
 		buffSpd = orbitSpd * 1.5f;
 		buffAtk = atk * 2f;
 		attackCools = 4f;
@@ -173,8 +175,7 @@ public class StarSirController : StarPosseController
 		if (buffCools > 0)
 		{
 			buffCools -= Time.deltaTime;
-			// curAtk is set here but Attack passes atk to the pot, so the buff changes only the
-			// orbit speed.
+			// Attack gives curAtk to the pot, so a buffed pot hits twice as hard.
 			curAtk = buffAtk;
 			curOrbitSpd = buffSpd;
 			buffObj.SetActive (true);

@@ -82,18 +82,20 @@ public class EnemyTests : GameRun
         Assert.Equal(new[] { "StarSancho", "StarSir" }, new[] { head.childPosse.enemyName, head.childPosse.childPosse.enemyName }.OrderBy(n => n));
         Assert.Equal(3, Find<WaveController>().thisWavesEnemyList.Count);
         var weapons = Find<WeaponController>();
-        bool pair = false, pot = false, buff = false, spun = false;
-        for (int i = 0; i < 900 && !(pair && pot && buff && spun); i++)
+        bool pair = false, pot = false, buff = false, spun = false, buffedPot = false;
+        for (int i = 0; i < 1800 && !(pair && pot && buff && spun && buffedPot); i++)
         {
             Do("frames 1");
             pair |= Active<EnemyBulletController>().Length == 2;
             pot |= Active<PotController>().Length > 0;
+            buffedPot |= Active<PotController>().Any(p => p.atk == 10);
             buff |= head.buffCools > 0 && Named("Buff").activeInHierarchy;
             spun |= weapons.confusedCools > 0;
         }
         Assert.True(pair, "the sheriff fires a pair");
         Assert.True(pot, "the sir throws a pot");
         Assert.True(buff, "the sancho buffs its neighbours");
+        Assert.True(buffedPot, "a buffed sir's pot hits twice as hard");
         Assert.True(spun, "a pot that hits confuses the cannon");
         NoErrors();
     }
