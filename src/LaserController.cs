@@ -55,15 +55,14 @@ public class LaserController : MonoBehaviour
         while (true)
         {
             Ray2D ray = new Ray2D(transform.position, transform.up);
-            // The scaled vector is only a direction here, and the cast has no distance limit. Only
-            // a miss is drawn to 15 units.
-            RaycastHit2D hit = Physics2D.Raycast(transform.position, transform.up * 15);
+            // The beam reaches 15 units; a miss is drawn to its end.
+            RaycastHit2D hit = Physics2D.Raycast(transform.position, transform.up, 15);
 
             line.SetPosition(0, ray.origin);
 
             if (hit.collider != null)
             {
-                if (!hit.collider.CompareTag("Shield") || !hit.collider.CompareTag("Bullet"))
+                if (!hit.collider.CompareTag("Shield") && !hit.collider.CompareTag("Bullet"))
                 {
                     line.SetPosition(1, hit.point);
                 }

@@ -27,7 +27,7 @@ public class LaserSightController : MonoBehaviour
         {
             {
                 Ray2D ray = new Ray2D(transform.position, transform.up);
-                RaycastHit2D hit = Physics2D.Raycast(transform.position, transform.up * 15);
+                RaycastHit2D hit = Physics2D.Raycast(transform.position, transform.up, 15);
 
                 line.SetPosition(0, ray.origin);
 

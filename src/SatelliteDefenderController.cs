@@ -307,13 +307,13 @@ public class SatelliteDefenderController : MonoBehaviour
         while (true)
         {
             Ray2D ray = new Ray2D(transform.position, transform.up);
-            RaycastHit2D hit = Physics2D.Raycast(transform.position, transform.up * 15);
+            RaycastHit2D hit = Physics2D.Raycast(transform.position, transform.up, 15);
 
             line.SetPosition(0, ray.origin);
 
             if (hit.collider != null)
             {
-                if (!hit.collider.CompareTag("Shield") || !hit.collider.CompareTag("Bullet"))
+                if (!hit.collider.CompareTag("Shield") && !hit.collider.CompareTag("Bullet"))
                 {
                     line.SetPosition(1, hit.point);
                 }

@@ -84,8 +84,8 @@ namespace UnityEngine
         static IEnumerable<Collider2D> Queried(Vector2 origin) =>
             Colliders().Where(c => c.gameObject.layer != IgnoreRaycastLayer && !c.Contains(origin));
 
-        /// <summary>The nearest collider along the ray, with no distance limit.</summary>
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+        /// <summary>The nearest collider along the ray within the distance.</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
         {
             Vector2 d = direction.normalized;
             RaycastHit2D best = default;
@@ -95,7 +95,7 @@ namespace UnityEngine
                 float along = Vector2.Dot(oc, d), off2 = oc.magnitude * oc.magnitude - along * along, r = c.Radius;
                 if (off2 > r * r) continue;
                 float t = along - System.MathF.Sqrt(r * r - off2);
-                if (t < 0 || (best.collider != null && t >= best.distance)) continue;
+                if (t < 0 || t > distance || (best.collider != null && t >= best.distance)) continue;
                 best = new RaycastHit2D { collider = c, point = origin + d * t, distance = t };
             }
             return best;
