@@ -94,10 +94,10 @@ public class PlayerController : MonoBehaviour
     {
         if (!dead && !invincible)
         {
-            // Damage at or below defense still costs matter: with defense 5, a hit of 3 gives -2
-            // and costs 1, a hit of 5 costs 0, and a hit of 8 costs 3.
+            // Damage at or below defense still costs matter: with defense 5, a hit of 3 or 5 costs
+            // 1, and a hit of 8 costs 3.
             float amount = amt - defense;
-            if (amount < 0)
+            if (amount <= 0)
                 amount = 1;
             if (health > 0)
             {

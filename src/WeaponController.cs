@@ -142,7 +142,11 @@ public class WeaponController : MonoBehaviour
         confusedCools = Mathf.Clamp(confusedCools, 0, 5);
 
         if (confusedCools > 4)
+        {
             canConfuse = false;
+            // Resets queued before the confusion would lift the lockout early.
+            CancelInvoke("ResetConfuse");
+        }
 
         // While confused the cannon spins at rotSpd instead of tracking the mouse.
         if(confusedCools <= 0)

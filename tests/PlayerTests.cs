@@ -91,7 +91,7 @@ public class PlayerTests : GameRun
         player.TakeDamage(3);
         Assert.Equal(96, player.health);
         player.TakeDamage(5);
-        Assert.Equal(96, player.health);
+        Assert.Equal(95, player.health);
         player.health = 10;
         player.TakeDamage(11);
         Assert.Equal(4, player.health);
