@@ -99,8 +99,7 @@ public class AsteroidController : EnemyController
         if (!collider1.enabled) return;
 
         // Distance is between collider edges, not centres, so it reaches zero on contact.
-        ColliderDistance2D colliderDistance = collider1.Distance(collider2);
-        distance = colliderDistance.distance;
+        distance = collider1.Distance(collider2).distance;
 
         switch (curState){
             case states.patrol: Patrol(); break;

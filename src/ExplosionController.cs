@@ -83,9 +83,9 @@ public class ExplosionController : MonoBehaviour
         hit.transform.position = transform.position + new Vector3(Random.Range(-0.3f, 0.3f), 0, 0);
         // Only a crit makes dmg exceed atk, and only when atk is positive. Example: atk 10 crits
         // to 30 and shows 30 flagged as a crit.
-        hit.SetText(Mathf.RoundToInt(dmg), dmg > atk ? true : false);
+        hit.SetText(Mathf.RoundToInt(dmg), dmg > atk);
         hit.gameObject.SetActive(true);
-        enem.GetComponent<EnemyController>().TakeDamage(dmg);
+        enem.TakeDamage(dmg);
         atkCools = timeBetweenAttacks;
     }
 }

@@ -103,7 +103,7 @@ public class GameController : MonoBehaviour
             if(Input.GetMouseButton(1))
             {
                 Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                GameObject mat = Instantiate(matterTest.gameObject, mousePos, Quaternion.identity);
+                Instantiate(matterTest.gameObject, mousePos, Quaternion.identity);
             }
             if(Input.GetKeyDown(KeyCode.BackQuote))
             {

@@ -196,8 +196,7 @@ public class ShootingStarController : EnemyController
         // A dying star (Die turned its collider off) only waits for Deactivate.
         if (!collider1.enabled) return;
 
-        ColliderDistance2D colliderDistance = collider1.Distance(collider2);
-        distance = colliderDistance.distance;
+        distance = collider1.Distance(collider2).distance;
 
         switch (curState){
             case states.patrol: Patrol(); break;

@@ -63,7 +63,7 @@ public class SpaceportController : EnemyController
         // Stops a dying spaceport from spawning more fighters while its death animation plays.
         if (health > 0)
         {
-            GameObject enemy = Instantiate(fighter, fighterSpawn.transform.position, transform.rotation);
+            Instantiate(fighter, fighterSpawn.transform.position, transform.rotation);
             // Next fighter comes 4 to 8 seconds later, counted down in Patrol.
             attackCools = UnityEngine.Random.Range(4f, 8f);
             curState = states.patrol;
@@ -98,8 +98,7 @@ public class SpaceportController : EnemyController
         // A dying enemy (Die turned its collider off) only waits for Deactivate.
         if (!collider1.enabled) return;
 
-        ColliderDistance2D colliderDistance = collider1.Distance(collider2);
-        distance = colliderDistance.distance;
+        distance = collider1.Distance(collider2).distance;
         
         switch (curState){
             case states.patrol: Patrol(); break;

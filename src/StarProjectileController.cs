@@ -30,7 +30,7 @@ public class StarProjectileController : MonoBehaviour
     void OnEnable()
     {
         // Adds half the player's scale: start (1,1,1) with player (2,2,2) gives (2,2,2).
-        transform.localScale = startSize + (player.gameObject.transform.localScale  /2f);
+        transform.localScale = startSize + player.transform.localScale / 2f;
         atk = Random.Range(atkLow, atkHigh);
         Invoke("Disable", 2f);
         bod.AddForce(transform.up * spd);

@@ -161,9 +161,7 @@ public class StarSanchoController : StarPosseController
 
 		// Gap between the two colliders' edges, not their centres, so attackRange is measured from
 		// surface to surface.
-		ColliderDistance2D colliderDisplacement = collider1.Distance (collider2);
-
-		distance = colliderDisplacement.distance;
+		distance = collider1.Distance (collider2).distance;
 
 		switch (curState)
 		{

@@ -179,9 +179,7 @@ public class StarSenorController : StarPosseController
 		if (!collider1.enabled) return;
 
 		// Edge-to-edge collider distance, so attackRange ignores the size of either sprite.
-		ColliderDistance2D colliderDisplacement = collider1.Distance (collider2);
-
-		distance = colliderDisplacement.distance;		
+		distance = collider1.Distance (collider2).distance;
 
 		switch (curState)
 		{

@@ -161,9 +161,7 @@ public class StarSheriffController : StarPosseController
 		if (!collider1.enabled) return;
 
 		// Measured between collider edges, not centres.
-		ColliderDistance2D colliderDisplacement = collider1.Distance (collider2);
-
-		distance = colliderDisplacement.distance;
+		distance = collider1.Distance (collider2).distance;
 
 		switch (curState)
 		{

@@ -155,9 +155,7 @@ public class StarSirController : StarPosseController
 		if (!collider1.enabled) return;
 
 		// Surface-to-surface distance between the two colliders.
-		ColliderDistance2D colliderDisplacement = collider1.Distance (collider2);
-
-		distance = colliderDisplacement.distance;
+		distance = collider1.Distance (collider2).distance;
 
 		switch (curState)
 		{

@@ -164,25 +164,25 @@ public class WaveController : MonoBehaviour
                     pos = new Vector3(-(horizSize + Random.Range(0, 5)), Random.Range(-(horizSize / 2), horizSize / 2), 0);
                     shootingStar.transform.position = pos;
                     shootingStar.transform.rotation = Quaternion.Euler(0, 0, 0);
-                    shootingStar.gameObject.SetActive(true);
+                    shootingStar.SetActive(true);
                     break;
                 case 1:
                     pos = new Vector3(Random.Range(-horizSize, horizSize), horizSize / 2 + Random.Range(0, 5), 0);
                     shootingStar.transform.position = pos;
                     shootingStar.transform.rotation = Quaternion.Euler(0, 0, 0);
-                    shootingStar.gameObject.SetActive(true);
+                    shootingStar.SetActive(true);
                     break;
                 case 2:
                     pos = new Vector3(horizSize + Random.Range(0, 5), Random.Range(-(horizSize / 2), horizSize / 2), 0);
                     shootingStar.transform.position = pos;
                     shootingStar.transform.rotation = Quaternion.Euler(0, 0, 0);
-                    shootingStar.gameObject.SetActive(true);
+                    shootingStar.SetActive(true);
                     break;
                 case 3:
                     pos = new Vector3(Random.Range(-horizSize, horizSize), -(horizSize / 2 + Random.Range(0, 5)), 0);
                     shootingStar.transform.position = pos;
                     shootingStar.transform.rotation = Quaternion.Euler(0, 0, 0);
-                    shootingStar.gameObject.SetActive(true);
+                    shootingStar.SetActive(true);
                     break;
                 default:
                     break;

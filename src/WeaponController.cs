@@ -71,7 +71,7 @@ public class WeaponController : MonoBehaviour
         src = GetComponent<AudioSource>();
         // Twenty muzzle flashes are pre-made; GetFlashObj adds more whenever all of them are
         // active.
-        for (float i = 0; i < 20f; i++)
+        for (int i = 0; i < 20; i++)
         {
             GameObject f = Instantiate(muzzleFlash, transform.position, Quaternion.identity);
             flashes.Add(f);
@@ -421,7 +421,7 @@ public class WeaponController : MonoBehaviour
         laser1.StartLaserCoroutine();
         if(increaseSize)
         {
-            laser1.GetComponent<LaserController>().sizeIncrease = true;
+            laser1.sizeIncrease = true;
         }
         cools = laser1.laserCooldown;
         src.PlayOneShot(laserClip);
@@ -476,7 +476,7 @@ public class WeaponController : MonoBehaviour
         sniper.StartLaserCoroutine();
         if (increaseSize)
         {
-            sniper.GetComponent<SniperController>().sizeIncrease = true;
+            sniper.sizeIncrease = true;
         }
         cools = sniper.laserCooldown;
         src.PlayOneShot(sniperClip);
@@ -497,7 +497,7 @@ public class WeaponController : MonoBehaviour
         {
             src.PlayOneShot(starClip);
             float spread = Random.Range(-12.5f, 12.5f);
-            GameObject s = Instantiate(star, spawns[0].transform.position, (transform.rotation * Quaternion.Euler(0f, 0f, spread)));
+            Instantiate(star, spawns[0].transform.position, (transform.rotation * Quaternion.Euler(0f, 0f, spread)));
         }
         curStarChargeTime = 0;
     }
