@@ -27,8 +27,8 @@ public class AsteroidController : EnemyController
     public AnimationClip deathAnim;
     private Image healthUI;
     private WaveController waveCont;
-    private Collider2D collider1;
-    private Collider2D collider2;
+    private Collider2D col;
+    private Collider2D playerCol;
     private float matterAmt;
     private float toDrop = 0f;
     private GameController cont;
@@ -40,8 +40,8 @@ public class AsteroidController : EnemyController
         bod = GetComponent<Rigidbody2D>();
         anim = GetComponent<Animator>();
         waveCont = FindObjectOfType<WaveController>();
-        collider1 = GetComponent<Collider2D>();
-        collider2 = player.GetComponent<Collider2D>();
+        col = GetComponent<Collider2D>();
+        playerCol = player.GetComponent<Collider2D>();
         // Random.Range on floats is inclusive of both ends, so the +1 lets health reach one above
         // maxHealthHigh.
         maxHealth = UnityEngine.Random.Range(maxHealthLow, maxHealthHigh + 1);
@@ -96,10 +96,10 @@ public class AsteroidController : EnemyController
     void Update()
     {
         // A dying enemy (Die turned its collider off) only waits for Deactivate.
-        if (!collider1.enabled) return;
+        if (!col.enabled) return;
 
         // Distance is between collider edges, not centres, so it reaches zero on contact.
-        distance = collider1.Distance(collider2).distance;
+        distance = col.Distance(playerCol).distance;
 
         switch (curState){
             case states.patrol: Patrol(); break;
@@ -146,9 +146,9 @@ public class AsteroidController : EnemyController
                 }
 
                 // Pieces come from GameController's pool instead of being instantiated.
-                MatterController e = cont.GetMatterObj(matterAmt);
-                e.transform.position = pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f);
-                e.gameObject.SetActive(true);
+                MatterController matter = cont.GetMatterObj(matterAmt);
+                matter.transform.position = pos + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0f);
+                matter.gameObject.SetActive(true);
                 toDrop += matterAmt;
             }
         }

@@ -79,12 +79,12 @@ public class ExplosionController : MonoBehaviour
         else dmg = atk;
 
         // Get a hitobject for damage indicator and implement the attack
-        HitObjController hit = cont.GetHitObj().GetComponent<HitObjController>();
-        hit.transform.position = transform.position + new Vector3(Random.Range(-0.3f, 0.3f), 0, 0);
+        HitObjController hitObject = cont.GetHitObj().GetComponent<HitObjController>();
+        hitObject.transform.position = transform.position + new Vector3(Random.Range(-0.3f, 0.3f), 0, 0);
         // Only a crit makes dmg exceed atk, and only when atk is positive. Example: atk 10 crits
         // to 30 and shows 30 flagged as a crit.
-        hit.SetText(Mathf.RoundToInt(dmg), dmg > atk);
-        hit.gameObject.SetActive(true);
+        hitObject.SetText(Mathf.RoundToInt(dmg), dmg > atk);
+        hitObject.gameObject.SetActive(true);
         enem.TakeDamage(dmg);
         atkCools = timeBetweenAttacks;
     }

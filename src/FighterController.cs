@@ -29,8 +29,8 @@ public class FighterController : EnemyController
     public AnimationClip deathAnim;
     private float distance;
     private WaveController waveCont;
-    private Collider2D collider1;
-    private Collider2D collider2;
+    private Collider2D col;
+    private Collider2D playerCol;
     private float toDrop = 0f;
 
     void Awake()
@@ -39,8 +39,8 @@ public class FighterController : EnemyController
         bod = GetComponent<Rigidbody2D>();
         anim = GetComponent<Animator>();
         waveCont = FindObjectOfType<WaveController>();
-        collider1 = GetComponent<Collider2D>();
-        collider2 = player.GetComponent<Collider2D>();
+        col = GetComponent<Collider2D>();
+        playerCol = player.GetComponent<Collider2D>();
         // Float Range includes both ends, so the maximum can be maxHealthHigh + 1.
         maxHealth = UnityEngine.Random.Range(maxHealthLow, maxHealthHigh + 1);
         matterDrop = UnityEngine.Random.Range(matterLow, matterHigh);
@@ -102,9 +102,9 @@ public class FighterController : EnemyController
     void Update()
     {
         // A dying enemy (Die turned its collider off) only waits for Deactivate.
-        if (!collider1.enabled) return;
+        if (!col.enabled) return;
 
-        distance = collider1.Distance(collider2).distance;
+        distance = col.Distance(playerCol).distance;
         
         switch (curState){
             case states.patrol: Patrol(); break;

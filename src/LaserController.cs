@@ -72,11 +72,11 @@ public class LaserController : MonoBehaviour
                 if (hit.collider.CompareTag("Enemy") && line.startWidth > 0.00125f)
                 {
                     hit.collider.gameObject.GetComponent<EnemyController>().TakeDamage(atk);
-                    HitObjController hitt = cont.GetHitObj().GetComponent<HitObjController>();
+                    HitObjController hitObject = cont.GetHitObj().GetComponent<HitObjController>();
                     // The damage popup is jittered up to 0.3 units sideways.
-                    hitt.transform.position = line.GetPosition(1) + new Vector3(Random.Range(-0.3f, 0.3f), 0);
-                    hitt.SetText(Mathf.RoundToInt(atk), false);
-                    hitt.gameObject.SetActive(true);
+                    hitObject.transform.position = line.GetPosition(1) + new Vector3(Random.Range(-0.3f, 0.3f), 0);
+                    hitObject.SetText(Mathf.RoundToInt(atk), false);
+                    hitObject.gameObject.SetActive(true);
                 }
                 if (hit.collider.CompareTag("Pot"))
                 {

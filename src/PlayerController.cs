@@ -117,11 +117,11 @@ public class PlayerController : MonoBehaviour
     /// The cost is taken with no dead or invincible check; callers confirm beforehand that health
     /// exceeds it.
     /// </summary>
-    public void BuyFromShop(float dmg)
+    public void BuyFromShop(float cost)
     {
-        health -= dmg;
-        camNewSize -= dmg * camGain;
-        startSize -= new Vector3(dmg * sizeGain, dmg * sizeGain, 0);
+        health -= cost;
+        camNewSize -= cost * camGain;
+        startSize -= new Vector3(cost * sizeGain, cost * sizeGain, 0);
     }
 
     public void AddMatter(float amt)

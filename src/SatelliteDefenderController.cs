@@ -321,10 +321,10 @@ public class SatelliteDefenderController : MonoBehaviour
                 if (hit.collider.CompareTag("Enemy") && line.startWidth > 0.00125f)
                 {
                     hit.collider.gameObject.GetComponent<EnemyController>().TakeDamage(laserDmg);
-                    HitObjController hitt = cont.GetHitObj().GetComponent<HitObjController>();
-                    hitt.transform.position = line.GetPosition(1) + new Vector3(Random.Range(-0.3f, 0.3f), 0);
-                    hitt.SetText(Mathf.RoundToInt(laserDmg), false);
-                    hitt.gameObject.SetActive(true);
+                    HitObjController hitObject = cont.GetHitObj().GetComponent<HitObjController>();
+                    hitObject.transform.position = line.GetPosition(1) + new Vector3(Random.Range(-0.3f, 0.3f), 0);
+                    hitObject.SetText(Mathf.RoundToInt(laserDmg), false);
+                    hitObject.gameObject.SetActive(true);
                 }
             }
             else

@@ -33,8 +33,8 @@ public class ShootingStarController : EnemyController
     private float atkTime;
     public float timeToDespawn;
     private float curTime;
-    private Collider2D collider1;
-    private Collider2D collider2;
+    private Collider2D col;
+    private Collider2D playerCol;
     private GameController cont;
     private float toDrop = 0f;
 
@@ -45,8 +45,8 @@ public class ShootingStarController : EnemyController
         player = FindObjectOfType<PlayerController>();
         bod = GetComponent<Rigidbody2D>();
         anim = GetComponent<Animator>();
-        collider1 = GetComponent<Collider2D>();
-        collider2 = player.GetComponent<Collider2D>();
+        col = GetComponent<Collider2D>();
+        playerCol = player.GetComponent<Collider2D>();
         maxHealth = UnityEngine.Random.Range(maxHealthLow, maxHealthHigh + 1);
         matterDrop = UnityEngine.Random.Range(matterLow, matterHigh);
     }
@@ -66,9 +66,9 @@ public class ShootingStarController : EnemyController
         // canShoot makes sure one teleport yields at most one shot, whether from the state machine
         // or the delayed Invoke; a dead star's Invoke fires none.
         if (canShoot && health > 0) {
-            Vector3 newRotate = player.transform.position - transform.position;
+            Vector3 direction = player.transform.position - transform.position;
 
-            float rot = Mathf.Atan2(newRotate.y, newRotate.x) * Mathf.Rad2Deg;
+            float rot = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 
             Quaternion quat = Quaternion.AngleAxis(rot, Vector3.forward);
 
@@ -89,20 +89,20 @@ public class ShootingStarController : EnemyController
         int i = UnityEngine.Random.Range(0, 3);
         // Approximate half-width of the orthographic view in world units, rounded. Example: size
         // 10 at 1920x1080 gives round(18.78) = 19.
-        float a = Mathf.Round(Camera.main.orthographicSize * Screen.width / Screen.height + 1);
+        float horizSize = Mathf.Round(Camera.main.orthographicSize * Screen.width / Screen.height + 1);
 
         switch(i) {
             // spawn west
             case 0: 
                 // Places the star 5 to 10 units in from the left edge.
-                Vector3 east = new Vector3(-a + UnityEngine.Random.Range(5f, 10f), UnityEngine.Random.Range(-(a/2) + 5, (a/2) - 5), 0);
-                transform.position = east;
+                Vector3 west = new Vector3(-horizSize + UnityEngine.Random.Range(5f, 10f), UnityEngine.Random.Range(-(horizSize / 2) + 5, (horizSize / 2) - 5), 0);
+                transform.position = west;
                 transform.rotation = Quaternion.Euler(0, 0, 0);
                 break;
 
             // spawn north
             case 1:
-                Vector3 north = new Vector3(UnityEngine.Random.Range(-(a), (a)), ((a/2) - UnityEngine.Random.Range(5f, 10f)), 0);
+                Vector3 north = new Vector3(UnityEngine.Random.Range(-horizSize, horizSize), ((horizSize / 2) - UnityEngine.Random.Range(5f, 10f)), 0);
                 transform.position = north;
                 transform.rotation = Quaternion.Euler(0, 0, 0);
 
@@ -111,8 +111,8 @@ public class ShootingStarController : EnemyController
 
             // spawn east
             case 2:
-                Vector3 west = new Vector3((a) - UnityEngine.Random.Range(5f, 10f), UnityEngine.Random.Range(-(a/2) + 5, (a/2) - 5), 0);
-                transform.position = west;
+                Vector3 east = new Vector3(horizSize - UnityEngine.Random.Range(5f, 10f), UnityEngine.Random.Range(-(horizSize / 2) + 5, (horizSize / 2) - 5), 0);
+                transform.position = east;
                 transform.rotation = Quaternion.Euler(0, 0, 0);
 
                 gameObject.SetActive(true);
@@ -120,7 +120,7 @@ public class ShootingStarController : EnemyController
 
             // spawn south
             case 3:
-                Vector3 south = new Vector3(UnityEngine.Random.Range(-(a), (a)), (-(a/2) - UnityEngine.Random.Range(5f, 10f)), 0);
+                Vector3 south = new Vector3(UnityEngine.Random.Range(-horizSize, horizSize), (-(horizSize / 2) - UnityEngine.Random.Range(5f, 10f)), 0);
                 transform.position = south;
                 transform.rotation = Quaternion.Euler(0, 0, 0);
 
@@ -194,9 +194,9 @@ public class ShootingStarController : EnemyController
     void Update()
     {
         // A dying star (Die turned its collider off) only waits for Deactivate.
-        if (!collider1.enabled) return;
+        if (!col.enabled) return;
 
-        distance = collider1.Distance(collider2).distance;
+        distance = col.Distance(playerCol).distance;
 
         switch (curState){
             case states.patrol: Patrol(); break;

@@ -32,8 +32,8 @@ public class StarSanchoController : StarPosseController
 	private float buffSpd;
 	private float buffAtk;
 
-	private Collider2D collider1;
-	private Collider2D collider2;
+	private Collider2D col;
+	private Collider2D playerCol;
 
 	private float toDrop = 0f;
 
@@ -44,8 +44,8 @@ public class StarSanchoController : StarPosseController
 		player = FindObjectOfType<PlayerController> ();
 		bod = GetComponent <Rigidbody2D> ();
 		anim = GetComponent <Animator> ();
-		collider1 = GetComponent <Collider2D> ();
-		collider2 = player.GetComponent <Collider2D> ();
+		col = GetComponent <Collider2D> ();
+		playerCol = player.GetComponent <Collider2D> ();
 		// Random.Range with floats is inclusive of both ends, so the +1 lets health exceed
 		// maxHealthHigh; e.g. 10..20 gives 10 to 21. Rolled once in Awake, so a pooled object
 		// keeps the same maxHealth each time it is reused.
@@ -157,11 +157,11 @@ public class StarSanchoController : StarPosseController
 	void Update ()
 	{
 		// A dying enemy (Die turned its collider off) only waits for Deactivate.
-		if (!collider1.enabled) return;
+		if (!col.enabled) return;
 
 		// Gap between the two colliders' edges, not their centres, so attackRange is measured from
 		// surface to surface.
-		distance = collider1.Distance (collider2).distance;
+		distance = col.Distance (playerCol).distance;
 
 		switch (curState)
 		{

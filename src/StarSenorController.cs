@@ -42,8 +42,8 @@ public class StarSenorController : StarPosseController
 
 	public GameObject buffObj;
 
-	private Collider2D collider1;
-	private Collider2D collider2;
+	private Collider2D col;
+	private Collider2D playerCol;
 
 	private float toDrop = 0f;
 
@@ -56,8 +56,8 @@ public class StarSenorController : StarPosseController
 		anim = GetComponent <Animator> ();
 		waveCont = FindObjectOfType<WaveController> ();
 		
-		collider1 = GetComponent <Collider2D> ();
-		collider2 = player.GetComponent <Collider2D> ();
+		col = GetComponent <Collider2D> ();
+		playerCol = player.GetComponent <Collider2D> ();
 		
 		curOrbitSpd = orbitSpd;
 		curAtk = atk;
@@ -176,10 +176,10 @@ public class StarSenorController : StarPosseController
 	void Update ()
 	{
 		// A dying enemy (Die turned its collider off) only waits for Deactivate.
-		if (!collider1.enabled) return;
+		if (!col.enabled) return;
 
 		// Edge-to-edge collider distance, so attackRange ignores the size of either sprite.
-		distance = collider1.Distance (collider2).distance;
+		distance = col.Distance (playerCol).distance;
 
 		switch (curState)
 		{

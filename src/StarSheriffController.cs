@@ -37,8 +37,8 @@ public class StarSheriffController : StarPosseController
 
 	public GameObject buffObj;
 
-	private Collider2D collider1;
-	private Collider2D collider2;
+	private Collider2D col;
+	private Collider2D playerCol;
 
 	private float toDrop = 0f;
 
@@ -51,8 +51,8 @@ public class StarSheriffController : StarPosseController
 		bod = GetComponent <Rigidbody2D> ();
 		anim = GetComponent <Animator> ();
 		waveCont = FindObjectOfType<WaveController> ();
-		collider1 = GetComponent <Collider2D> ();
-		collider2 = player.GetComponent <Collider2D> ();
+		col = GetComponent <Collider2D> ();
+		playerCol = player.GetComponent <Collider2D> ();
 		
 		curOrbitSpd = orbitSpd;
 		curAtk = atk;
@@ -158,10 +158,10 @@ public class StarSheriffController : StarPosseController
 	void Update ()
 	{
 		// A dying enemy (Die turned its collider off) only waits for Deactivate.
-		if (!collider1.enabled) return;
+		if (!col.enabled) return;
 
 		// Measured between collider edges, not centres.
-		distance = collider1.Distance (collider2).distance;
+		distance = col.Distance (playerCol).distance;
 
 		switch (curState)
 		{

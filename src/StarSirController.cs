@@ -39,8 +39,8 @@ public class StarSirController : StarPosseController
 	
 	public GameObject buffObj;
 
-	private Collider2D collider1;
-	private Collider2D collider2;
+	private Collider2D col;
+	private Collider2D playerCol;
 
 	private float toDrop = 0f;
 
@@ -53,8 +53,8 @@ public class StarSirController : StarPosseController
 		bod = GetComponent <Rigidbody2D> ();
 		anim = GetComponent <Animator> ();
 		waveCont = FindObjectOfType<WaveController> ();
-		collider1 = GetComponent <Collider2D> ();
-		collider2 = player.GetComponent <Collider2D> ();
+		col = GetComponent <Collider2D> ();
+		playerCol = player.GetComponent <Collider2D> ();
 		// Inclusive float roll plus one, kept for the life of the object.
 		maxHealth = (Random.Range (maxHealthLow, maxHealthHigh + 1f));
 		matterDrop = (Random.Range (matterLow, matterHigh));
@@ -152,10 +152,10 @@ public class StarSirController : StarPosseController
 	void Update ()
 	{
 		// A dying enemy (Die turned its collider off) only waits for Deactivate.
-		if (!collider1.enabled) return;
+		if (!col.enabled) return;
 
 		// Surface-to-surface distance between the two colliders.
-		distance = collider1.Distance (collider2).distance;
+		distance = col.Distance (playerCol).distance;
 
 		switch (curState)
 		{

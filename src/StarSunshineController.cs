@@ -26,8 +26,8 @@ public class StarSunshineController : StarPosseController
     float distance;
     public float orbitSpd;
 
-    Collider2D collider1;
-    Collider2D collider2;
+    Collider2D col;
+    Collider2D playerCol;
     private void Awake()
     {
         player = FindObjectOfType<PlayerController>();
@@ -35,8 +35,8 @@ public class StarSunshineController : StarPosseController
         anim = GetComponent<Animator>();
         waveCont = FindObjectOfType<WaveController>();
 
-        collider1 = GetComponent<Collider2D>();
-        collider2 = player.GetComponent<Collider2D>();
+        col = GetComponent<Collider2D>();
+        playerCol = player.GetComponent<Collider2D>();
 
         // Random.Range with floats is inclusive of both ends, so the +1 lets max health exceed
         // maxHealthHigh by up to one.
@@ -94,7 +94,7 @@ public class StarSunshineController : StarPosseController
     {
         if(canDrop)
         {
-            Vector3 moveTo = transform.position;
+            Vector3 pos = transform.position;
                 // Drops pieces until the running total reaches matterDrop, so the total can
                 // overshoot by less than a small piece.
                 while (toDrop < matterDrop)
@@ -102,17 +102,17 @@ public class StarSunshineController : StarPosseController
                     // The largest piece below what is still to drop, so drops start big and shrink.
                     if (matterDrop - toDrop > bigMatter.matterAmt)
                     {
-                        Instantiate(bigMatter.gameObject, moveTo + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f), 0), Quaternion.identity);
+                        Instantiate(bigMatter.gameObject, pos + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f), 0), Quaternion.identity);
                         toDrop += bigMatter.matterAmt;
                     }
                     else if (matterDrop - toDrop > medMatter.matterAmt)
                     {
-                        Instantiate(medMatter.gameObject, moveTo + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f), 0), Quaternion.identity);
+                        Instantiate(medMatter.gameObject, pos + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f), 0), Quaternion.identity);
                         toDrop += medMatter.matterAmt;
                     }
                     else
                     {
-                        Instantiate(smallMatter.gameObject, moveTo + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f), 0), Quaternion.identity);
+                        Instantiate(smallMatter.gameObject, pos + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f), 0), Quaternion.identity);
                         toDrop += smallMatter.matterAmt;
                     }
                 }
@@ -125,10 +125,10 @@ public class StarSunshineController : StarPosseController
     void Update()
     {
         // A dying enemy (Die turned its collider off) only waits for Deactivate.
-        if (!collider1.enabled) return;
+        if (!col.enabled) return;
 
         // Distance is measured between the two colliders' edges, not their centres.
-        distance = collider1.Distance(collider2).distance;
+        distance = col.Distance(playerCol).distance;
         switch (curState)
         {
             case states.patrol:
