@@ -83,9 +83,6 @@ public class StarSirController : StarPosseController
 		// Aim rotated by -90 degrees with a spread of up to 6 degrees, applied to Vector2.up,
 		// gives a direction pointing at the player.
 		bulletClone.GetComponent <PotController> ().dir = q * Quaternion.Euler (0, 0, -90) * Quaternion.Euler (0f, 0f, Random.Range (-6f, 6f))  * Vector2.up;
-		// Buff values, as first set in Awake.
-		buffSpd = orbitSpd * 1.5f;
-		buffAtk = atk * 2f;
 		attackCools = 4f;
 		curState = states.patrol;
 	}
